@@ -28,7 +28,7 @@ namespace uxLib.AppConfigurator {
         }
 
         public int LocalVersion {
-            get { return (int)_json[JSON_LOCAL_VERSION]; }
+            get { return _json.GetInt(JSON_LOCAL_VERSION, 0); }
             set { _json[JSON_LOCAL_VERSION] = value; }
         }
 

@@ -10,7 +10,7 @@ namespace uxLib.AppConfigurator {
 
         public int Count {
             get {
-                return Json.Count;
+                return Json != null ? Json.Count : 0;
             }
         }
 
@@ -42,10 +42,10 @@ namespace uxLib.AppConfigurator {
 
         internal IEnumerator Merge(string remoteJson) {
             JsonNode rjson = JsonNode.ParseJsonString(remoteJson);
-            for (int i = 0; i < Json.Count; i++) {
+            for (int i = 0; i < Count; i++) {
                 JsonNode json = Json[i];
                 string name = (string)json[AppConfigPackage.JSON_PACKAGE_NAME];
-                int lver = (int)json[AppConfigPackage.JSON_LOCAL_VERSION];
+                int lver = json.GetInt(AppConfigPackage.JSON_LOCAL_VERSION, 0);
                 int cnt = rjson.Count;
                 for (int j = 0; j < cnt; j++) {
                     JsonNode jlocal = rjson[j];

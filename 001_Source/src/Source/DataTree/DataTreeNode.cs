@@ -172,7 +172,7 @@ namespace uxLib.DataTree {
                     }
                 } else {
                     try {
-                        retobj = Convert.ChangeType(value, GetType(valNodeType));
+                        retobj = Convert.ChangeType(value, GetType(_nodeType));
                         result = true;
                     } catch (Exception ex) {
                         overflow = ex is OverflowException;

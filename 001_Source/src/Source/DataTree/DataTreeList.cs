@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+namespace uxLib.DataTree {
+    public class DataTreeList : List<DataTreeNode> {
+    }
+}
