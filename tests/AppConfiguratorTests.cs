@@ -80,6 +80,14 @@ namespace uxLib.Tests {
             Assert.False(game.IsUpdatingInProgress);
         }
 
+        private static void AssertUpdatesAgainAfter(Game game, float seconds) {
+            MonoBehaviour.PlayFrame(seconds - 1f);
+            Assert.False(game.IsUpdatingInProgress);
+            MonoBehaviour.PlayFrame(2f);
+            Assert.True(game.IsUpdatingInProgress);
+            PlayUntilDone(game);
+        }
+
         private static AppConfigPackage Find(AppConfig config, string name) {
             for (int i = 0; i < config.Packages.Count; i++)
                 if (config.Packages[i].PackageName == name)
@@ -95,11 +103,7 @@ namespace uxLib.Tests {
             Assert.True(Find(saved, "p9").NeedToUpdate);
             Assert.Equal("\"one\"", (string)saved.GetNode("p1").Json);
 
-            MonoBehaviour.PlayFrame(299f);
-            Assert.False(game.IsUpdatingInProgress);
-            MonoBehaviour.PlayFrame(2f);
-            Assert.True(game.IsUpdatingInProgress);
-            PlayUntilDone(game);
+            AssertUpdatesAgainAfter(game, 300f);
         }
 
         [Fact]
@@ -123,11 +127,7 @@ namespace uxLib.Tests {
             Assert.Null(game.Saved);
             Assert.Equal(0, game.Config.Packages.Count);
 
-            MonoBehaviour.PlayFrame(119f);
-            Assert.False(game.IsUpdatingInProgress);
-            MonoBehaviour.PlayFrame(2f);
-            Assert.True(game.IsUpdatingInProgress);
-            PlayUntilDone(game);
+            AssertUpdatesAgainAfter(game, 120f);
         }
 
         [Fact]
