@@ -1,3 +1,4 @@
+using System.Reflection;
 using uxLib.Assemblies;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,17 @@ namespace uxLib.Tests
 
             Resources.Store(uxAssemblyBase.InstanceFilename, asm);
             Assert.Same(asm, uxAssemblyBase.Instance);
+        }
+
+        [Fact]
+        public void LoadedAssemblyWithEmptyIdGetsUniqueId()
+        {
+            // The engine loads an unset serialized string as empty, not null.
+            uxAssemblyBase asm = uxAssemblyBase.CreateAssembly(typeof(GameAssembly), uxAssemblyTarget.Standalone);
+            typeof(uxAssemblyBase).GetField("_assemblyId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(asm, "");
+            string id = asm.GetAssemblyNameOrId();
+            Assert.False(string.IsNullOrEmpty(id));
+            Assert.Equal(id, asm.AssemblyId);
         }
     }
 }

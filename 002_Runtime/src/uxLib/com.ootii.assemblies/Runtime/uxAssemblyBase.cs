@@ -95,7 +95,7 @@ namespace uxLib.Assemblies
         {
             get
             {
-                if (_assemblyId == null)
+                if (string.IsNullOrEmpty(_assemblyId))
                 {
                     _assemblyId = System.Guid.NewGuid().ToString();
                 }
