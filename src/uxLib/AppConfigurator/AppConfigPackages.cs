@@ -48,9 +48,9 @@ namespace uxLib.AppConfigurator {
                 int lver = json.GetInt(AppConfigPackage.JSON_LOCAL_VERSION, 0);
                 int cnt = rjson.Count;
                 for (int j = 0; j < cnt; j++) {
-                    JsonNode jlocal = rjson[j];
-                    if ((string)jlocal[AppConfigPackage.JSON_PACKAGE_NAME] == name)
-                        jlocal[AppConfigPackage.JSON_LOCAL_VERSION] = lver;
+                    JsonNode jremote = rjson[j];
+                    if ((string)jremote[AppConfigPackage.JSON_PACKAGE_NAME] == name)
+                        jremote[AppConfigPackage.JSON_LOCAL_VERSION] = lver;
                 }
                 yield return null;
             }
